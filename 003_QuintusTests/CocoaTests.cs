@@ -147,6 +147,24 @@ namespace QuintusTests
 		}
 
 		[Fact]
+		public void AClickedSetIsAnalysedAndInATreeFoldsOrUnfolds()
+		{
+			var (_, window) = Run("click 0 0", "click 5 0");
+			var clicked = Column(window, 0)[3].Split(" / ")[0].Replace("(grau) ", "");
+			Assert.Contains("ToneStockTextField: " + clicked, window);
+			Assert.Contains("BinaryValue: " + new QuintusCore.Model.ToneStock(clicked).BinaryValue, window);
+
+			(_, window) = Run("type ToneStockTextField C-D-E-G", "click Auffüllen links", "type ToneStockTextField", "click 3 1");
+			Assert.Contains("ToneStockTextField: C - D - E - G", window);
+			Assert.Equal(new[] { "(grau) C - D - E - G / Qsk = 1" }, Column(window, 1));
+			Assert.Empty(Column(window, 0));
+
+			(_, window) = Run("type ToneStockTextField C-D-E-G", "click Auffüllen links", "click 3 1", "click 2 1");
+			Assert.Equal(new[] { "C - D - E - G / Qsk = 1" }, Column(window, 1));
+			Assert.Equal(4, Column(window, 0).Length);
+		}
+
+		[Fact]
 		public void ResizingSharesTheWidthAmongTheColumns()
 		{
 			var (_, window) = Run("resize 1000");

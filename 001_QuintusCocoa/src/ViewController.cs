@@ -169,7 +169,7 @@ namespace QuintusCocoa
 		void Test (NSObject sender)
 		{
 			Console.WriteLine (String.Format ("Clicked {0} : {1}", TableView.ClickedRow, TableView.ClickedColumn));
-			CellModel cell = rowModel.Cell ((int)TableView.ClickedRow, (int)TableView.ClickedColumn);
+			CellModel cell = rowModel.Cell ((int)TableView.ClickedRow - 2, (int)TableView.ClickedColumn);
 			if (cell != null) {
 				ToneStockTextField.StringValue = cell.ToneStock.ToString ();
 				InfoButtonPressed (null);
