@@ -86,6 +86,11 @@ namespace AppKit
 					handleConstructor != null ? handleConstructor.Invoke (new object [] { IntPtr.Zero }) : Activator.CreateInstance (type, true);
 				byId [(string)element.Attribute ("id")] = item;
 				objects.Add (item);
+				// An element with a key is that property of the object around it, created before it, as
+				// a window is its controller's Window.
+				var key = (string)element.Attribute ("key");
+				if (key != null && byId.TryGetValue ((string)element.Parent.Attribute ("id") ?? "", out var owner))
+					Set (owner, key, item);
 				var cell = element.Elements ().FirstOrDefault (e => (string)e.Attribute ("key") == "cell");
 				var width = (string)element.Attribute ("width") ?? (string)element.Elements ("rect").FirstOrDefault ()?.Attribute ("width");
 				switch (item) {
@@ -99,6 +104,7 @@ namespace AppKit
 				case NSTableColumn column:
 					column.Identifier = (string)element.Attribute ("identifier");
 					column.Width = nfloat.Parse (width);
+					objects.OfType<NSTableView> ().Last ().Columns.Add (column);
 					break;
 				case NSScrollView scrollView:
 					scrollView.ContentSize = new CGSize (nfloat.Parse (width));
@@ -107,14 +113,6 @@ namespace AppKit
 					window.Title = (string)element.Attribute ("title");
 					break;
 				}
-			}
-			foreach (var table in objects.OfType<NSTableView> ())
-				table.Columns = objects.OfType<NSTableColumn> ().ToList ();
-			// An element with a key is that property of the object around it, as a window is its
-			// controller's Window.
-			foreach (var element in document.Descendants ().Where (e => e.Attribute ("key") != null && e.Attribute ("id") != null)) {
-				if (byId.TryGetValue ((string)element.Attribute ("id"), out var item) && byId.TryGetValue ((string)element.Parent.Attribute ("id") ?? "", out var owner))
-					Set (owner, (string)element.Attribute ("key"), item);
 			}
 			foreach (var connection in document.Descendants ("connections").SelectMany (c => c.Elements ())) {
 				var source = byId [(string)connection.Parent.Parent.Attribute ("id")];
