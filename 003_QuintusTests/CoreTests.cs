@@ -18,7 +18,8 @@ namespace QuintusTests
 			Assert.Equal("C - E - G", new ToneStock("C,E,G").ToString());
 			Assert.Equal("C - E - G", new ToneStock("CEG").ToString());
 			Assert.Equal("G - H - D", new ToneStock("G-B-D").ToString());
-			Assert.ThrowsAny<Exception>(() => new ToneStock("C-X-G"));
+			Assert.Equal("G - H - D", new ToneStock("g-b-d").ToString());
+			Assert.True(new ToneStock("C-X-G").Erroneous);
 		}
 
 		[Fact]
@@ -31,6 +32,7 @@ namespace QuintusTests
 			Assert.Equal(1, stock.QuintGravity);
 			Assert.Equal("C - G - D", stock.QuintNomalized.ToString());
 			Assert.Equal("C - D - G", stock.TonalNormalized.ToString());
+			Assert.Equal("C - G - D", new ToneStock("G-D-A").QuintNomalized.ToString());
 		}
 
 		[Fact]

@@ -197,6 +197,8 @@ namespace QuintusCocoa
 			}
 			try {
 				result = new ToneStock (text);
+				if (result.Erroneous)
+					throw new FormatException ();
 			} catch {
 				DisplayPopup ("Fehler", "Tonvorrat ungültig \"" + text + "\"");
 				return null;

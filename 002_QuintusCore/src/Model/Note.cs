@@ -54,7 +54,7 @@ namespace QuintusCore.Model
         public Note() { }
         public Note(string name) {
             Name = name;
-            // GetByName throws for an unknown name, so this constructor only accepts names in the
+            // GetByName gives null for an unknown name, so this constructor only accepts names in the
             // octave table.
             Note n = Octaves.Instance.Diatonic.GetByName(name);
             BinaryValue = n.BinaryValue;

@@ -58,8 +58,7 @@ namespace QuintusCore.Model
             {
                 if (n.Name == name) return n;
             }
-            // Unlike the other lookups, an unknown name throws instead of returning null.
-            throw new Exception("Not a name for a note \"" + name + "\"");
+            return null;
         }
         public Note GetByPosition(int position) { return Notes[position]; }
         public Note GetByBitNumer(int bitNumber)

@@ -12,7 +12,7 @@ namespace QuintusCore.Model
         public int BinaryValue
         {
             get { return SumBinaryValues(); }
-            set { NotesFromBinaryValue(value); }
+            set { Notes.Clear(); OriginalNotes.Clear(); NotesFromBinaryValue(value); }
         }
         #endregion
         #region Fields
@@ -153,7 +153,7 @@ namespace QuintusCore.Model
         private void NotesFromNames(string names)
         {
             // Comma and dash both split names; B is read as H, matching the octave table.
-            names = names.Replace(',', '-').Replace('B', 'H');
+            names = names.ToUpper().Replace(',', '-').Replace('B', 'H');
             string[] namesArray = names.Contains("-") ? names.Split('-') : splitNames(names);
             Notes.Clear();
             foreach (string name in namesArray)
@@ -215,7 +215,7 @@ namespace QuintusCore.Model
             get
             {
                 ToneStock toneStock = new ToneStock(this);
-                toneStock.Notes.Sort(quintComparer);
+                toneStock.OriginalNotes.Sort(quintComparer);
                 toneStock.Notes.Sort(quintComparer);
                 return toneStock;
             }
@@ -279,8 +279,8 @@ namespace QuintusCore.Model
             {
                 int b = BinaryValue;
                 int r = b;
-                // Ten shifts plus the start cover eleven of the twelve rotations.
-                for (int i = 0; i < 10; i++)
+                // Eleven shifts plus the start cover all twelve rotations.
+                for (int i = 0; i < 11; i++)
                 {
                     b = shiftLeft(b, 1);
                     if (r > b) r = b;
