@@ -158,7 +158,7 @@ namespace QuintusCore.Model
             Notes.Clear();
             foreach (string name in namesArray)
             {
-                Note n = Octaves.Instance.Diatonic.GetByName(name.ToUpper().Trim());
+                Note n = Octaves.Instance.Diatonic.GetByName(name.Trim());
                 if (n == null) Erroneous = true;
                 Add(n);
             }
