@@ -1,5 +1,5 @@
 // Stand-in for macOS's Cocoa (Xamarin.Mac's AppKit), not the real thing: only the types and members
-// that 001_QuintusCocoa calls or overrides. Views keep their state; NSApplication.cs shows them.
+// that QuintusCocoa calls or overrides. Views keep their state; NSApplication.cs shows them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for macOS's Cocoa (Xamarin.Mac's Foundation, ObjCRuntime and CoreGraphics), not the real
-// thing: only the types and members that 001_QuintusCocoa calls or overrides.
+// thing: only the types and members that QuintusCocoa calls or overrides.
 using System;
 
 namespace Foundation
