@@ -166,7 +166,7 @@ namespace QuintusCocoa
 		/// loaded into the edit field and analysed.
 		/// </summary>
 		[Export ("TableClicked:")]
-		void Test (NSObject sender)
+		void TableClicked (NSObject sender)
 		{
 			Console.WriteLine (String.Format ("Clicked {0} : {1}", TableView.ClickedRow, TableView.ClickedColumn));
 			CellModel cell = rowModel.Cell ((int)TableView.ClickedRow - 2, (int)TableView.ClickedColumn);
