@@ -59,7 +59,7 @@ namespace QuintusCocoa
 		/// </summary>
 		public override nfloat GetRowHeight (NSTableView tableView, nint row)
 		{
-			return row > 1 ? (nfloat)80 : (nfloat)25;
+			return row > 1 ? 80 : 25;
 		}
 
 		public override bool ShouldSelectRow (NSTableView tableView, nint row)
@@ -70,7 +70,7 @@ namespace QuintusCocoa
 
 		public override NSView GetViewForItem (NSTableView tableView, NSTableColumn tableColumn, nint row)
 		{
-			switch ((long)row) {
+			switch (row) {
 			case 0:
 				return GetButton (tableView, tableColumn);
 			case 1:

@@ -103,7 +103,7 @@ namespace QuintusCocoa
 		/// </summary>
 		internal void Resize (double width = 0)
 		{
-			if (width == 0) width = (double)this.TableViewScrollView.ContentSize.Width;
+			if (width == 0) width = this.TableViewScrollView.ContentSize.Width;
 			nfloat h = (nfloat)width / 10 - 17;
 
 			foreach (NSObject c in TableView.AccessibilityColumns) {
