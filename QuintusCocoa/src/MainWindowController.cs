@@ -29,15 +29,13 @@ namespace QuintusCocoa
 		[Export ("windowDidEndLiveResize:")]
 		public void DidEndLiveResize (NSNotification notification)
 		{
-			var v = Window.ContentViewController as ViewController;
-			v.Resize ();
+			(Window.ContentViewController as ViewController).Resize ();
 		}
 
 		[Export ("windowDidResize:")]
 		public void DidResize (NSNotification notification)
 		{
-			var v = Window.ContentViewController as ViewController;
-			v.Resize ();
+			(Window.ContentViewController as ViewController).Resize ();
 		}
 
 		void ReleaseDesignerOutlets ()

@@ -73,8 +73,7 @@ namespace QuintusCore.Model
             int i = TonalDistance + notesCount;
             i %= 12;
             if (i < 0) i += 12;
-            Note n = Octaves.Instance.Diatonic.GetByPosition(i);
-            return new Note(n);
+            return new Note(Octaves.Instance.Diatonic.GetByPosition(i));
         }
 
         internal int QuintDistance

@@ -325,12 +325,10 @@ namespace QuintusCore.Model
             // Drops later sets whose rotation key matches an earlier one, leaving one per key.
             for(int j=0;j<toneStocks.Count;j++)
             {
-                ToneStock ts = toneStocks[j];
-                int minimalValue = ts.MinimalValue;
+                int minimalValue = toneStocks[j].MinimalValue;
                 for (int i = j + 1; i < toneStocks.Count; i++)
                 {
-                    int v = toneStocks[i].MinimalValue;
-                    if (minimalValue == v) toneStocksToRemove.Add(toneStocks[i]);
+                    if (minimalValue == toneStocks[i].MinimalValue) toneStocksToRemove.Add(toneStocks[i]);
                 }
                 foreach (var t in toneStocksToRemove) toneStocks.Remove(t);
             }
